@@ -95,6 +95,11 @@ namespace OpenZapper
 
         #region Public Methods
 
+        public static void Main()
+        {
+            new Program();
+        }
+
         public void StartZapperCycle(ZapperProfiles Profile)
         {
             // The argument is ignored, and the current profile is always used.

@@ -476,7 +476,7 @@ namespace OpenZapper
         public ConfigReader(string Filename)
         {
             //Sd Card check
-            SettingsFile = "SD\\" + Filename;
+            SettingsFile = Path.Combine("SD", Filename);
 
             var volume = VolumeInfo.GetVolumes();
             foreach (VolumeInfo v in volume)
@@ -589,9 +589,9 @@ namespace OpenZapper
 
         private void LoadForbiddenFrequencies()
         {
-            if (File.Exists("SD\\forbidden_frequencies.txt"))
+            if (File.Exists(Path.Combine("SD", "forbidden_frequencies.txt")))
             {
-                using (StreamReader sr = new StreamReader("SD\\forbidden_frequencies.txt"))
+                using (StreamReader sr = new StreamReader(Path.Combine("SD", "forbidden_frequencies.txt")))
                 {
                     //Load lines
                     string line = sr.ReadLine();
@@ -658,7 +658,7 @@ namespace OpenZapper
 
         public bool LoadProfiles()
         {
-            string fl = "SD\\Sequences\\";
+            string fl = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
             if (Directory.Exists(fl))
             {
                 string[] ff = System.IO.Directory.GetFiles(fl);
@@ -734,7 +734,7 @@ namespace OpenZapper
             }
             else
             {
-                string fl = "SD\\Sequences\\";
+                string fl = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
 
                 try
                 {
