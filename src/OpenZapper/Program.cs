@@ -69,7 +69,7 @@ namespace OpenZapper
 
 
             // The first profile is taken either way. If the Sequences folder exists but has no
-            // .txt files, this is null, and Start would then fail on the worker thread.
+            // .txt files, this is null, and no cycle is started.
             if (mainConfig.LoadProfiles())
             {
                 //Set first profil
@@ -86,7 +86,15 @@ namespace OpenZapper
 
 
             zapperThread = new ZapperCycleThread(this.zapperPwm, this.mainConfig,this.lcd, this);
-            StartZapperCycle(this.currentProfile);
+            if (null != this.currentProfile)
+            {
+                StartZapperCycle(this.currentProfile);
+            }
+            else
+            {
+                Debug.Print("No profile found on the SD card");
+                this.lcd.WriteLine(1, "No profile found");
+            }
 
         
 

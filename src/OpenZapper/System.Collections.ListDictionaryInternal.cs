@@ -63,12 +63,21 @@ namespace OpenZapper
         {
             this._currentProfile = Profile;
 
-			// Check for already existing thread
-            if (null == m_Thread)
+			// Check for already existing thread. A stopped one is waited for, and one that has
+			// ended is replaced.
+            if (null != m_Thread && !this._running)
+            {
+                m_Thread.Join();
+            }
+            if (null == m_Thread || !m_Thread.IsAlive)
             {
                 // Create the thread
                 m_Thread = new Thread(startThread);
                 m_Thread.Priority = ThreadPriority.Normal;
+                // Set before the thread starts, so a Stop that comes first is kept. Stop clears
+                // it, and every loop checks it so the work ends within about one second or one
+                // slow period.
+                this._running = true;
                 m_Thread.Start();
             }
         }
@@ -92,10 +101,6 @@ namespace OpenZapper
         /// </summary>
         private void startThread()
         {
-            // Set before any work starts. Stop clears it, and every loop checks it so the work
-            // ends within about one second or one slow period.
-            this._running = true;
-
             // Set default settings
             this.StopZapper();
             this._zapperPwm.Start();
@@ -319,9 +324,9 @@ namespace OpenZapper
                 {
                     try
                     {
-                        // Suspend is called only while running. The thread is not aborted, and the
-                        // field is cleared so Start could create a new thread.
-                        m_Thread.Suspend();
+                        // Stop has cleared the running flag, so the thread ends by itself. It is
+                        // waited for, and the field is cleared so Start could create a new thread.
+                        m_Thread.Join();
                         m_Thread = null;
                     }
                     catch (Exception )
@@ -500,9 +505,8 @@ namespace OpenZapper
 
             if (Line.Length > 0)
             {
-                // A one-character line makes Substring(0, 2) throw. A null line is never passed
-                // here because the caller checks for it first.
-                if (!Line.Substring(0, 2).Equals("//"))
+                // A null line is never passed here because the caller checks for it first.
+                if (Line.IndexOf("//") != 0)
                 {
                     return true;
                 }
@@ -751,14 +755,14 @@ namespace OpenZapper
                                 line = sr.ReadLine();
                                 // Each line has the form frequency|ratio|seconds. Lines with
                                 // another field count are skipped, and frequencies on the
-                                // forbidden list are dropped.
+                                // forbidden list and steps shorter than a second are dropped.
                                 string[] datas = line.Trim().Split("|".ToCharArray());
                                 if (datas.Length == 3)
                                 {
                                     try
                                     {
                                         long fixedFreq = Int64.Parse(datas[0]);
-                                        if (!this.isForbiddenFrequency(fixedFreq))
+                                        if (!this.isForbiddenFrequency(fixedFreq) && Int64.Parse(datas[2]) > 0)
                                         {
 
                                             d.Add(new ZapperFrequencies(fixedFreq, Double.Parse(datas[1]), Int64.Parse(datas[2])));

@@ -17,7 +17,7 @@ namespace OpenZapper.Tests
         [Fact]
         public void SettingsAreReadUpToTheFirstSection()
         {
-            this._sd.Write("settings.txt", "ActiveDuration=7\n//ActiveDuration=5\nPauseDuration=4\nCyclesToDo=two\n[Sequence]\nPauseDuration=9\n");
+            this._sd.Write("settings.txt", "ActiveDuration=7\n//ActiveDuration=5\n-\nPauseDuration=4\nCyclesToDo=two\n[Sequence]\nPauseDuration=9\n");
             ConfigReader config = new ConfigReader("settings.txt");
 
             config.LoadSettings();

@@ -60,7 +60,7 @@ namespace OpenZapper.Tests
             }
         }
 
-        private void StartZapper(string settings, string sequence)
+        private ZapperProfiles StartZapper(string settings, string sequence)
         {
             this._sd.Write("settings.txt", settings).Write("Sequences/TEST.txt", sequence);
             ConfigReader config = new ConfigReader("settings.txt");
@@ -70,12 +70,14 @@ namespace OpenZapper.Tests
             lcd.Begin();
             this._zapper = new ZapperCycleThread(this._pwm, config, lcd, this);
             this._zapper.Start(config.getProfileByIdx(0));
+            return config.getProfileByIdx(0);
         }
 
-        [Fact]
-        public void ProgramPlaysTheFirstProfileOnThePwm()
+        /// <summary>
+        /// Runs the program in the SD folder's working folder and returns what it printed
+        /// </summary>
+        private string RunProgram()
         {
-            this._sd.Write("settings.txt", "ActiveDuration=1\nPauseDuration=0\nCyclesToDo=1\n").Write("Sequences/TEST.txt", "TEST\n123|50|1\n");
             ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "OpenZapper.dll"));
             start.RedirectStandardOutput = true;
             start.WorkingDirectory = this._sd.WorkingFolder;
@@ -87,8 +89,21 @@ namespace OpenZapper.Tests
                     program.Kill();
                     Assert.Fail("the program did not end");
                 }
-                Assert.Contains("PWM 123 Hz, duty cycle 0.5", program.StandardOutput.ReadToEnd());
+                Assert.Equal(0, program.ExitCode);
+                return program.StandardOutput.ReadToEnd();
             }
+        }
+
+        [Fact]
+        public void ProgramPlaysTheFirstProfileOnThePwm()
+        {
+            this._sd.Write("settings.txt", "ActiveDuration=1\nPauseDuration=0\nCyclesToDo=1\n").Write("Sequences/TEST.txt", "TEST\n123|50|1\n");
+
+            Assert.Contains("PWM 123 Hz, duty cycle 0.5", this.RunProgram());
+
+            // Without a profile in the Sequences folder, it says so and starts nothing
+            File.Delete(Path.Combine("SD", "Sequences", "TEST.txt"));
+            Assert.Contains("No profile found", this.RunProgram());
         }
 
         [Fact]
@@ -136,7 +151,7 @@ namespace OpenZapper.Tests
         [Fact]
         public void StopDuringAStepStopsTheOutput()
         {
-            this.StartZapper("ActiveDuration=3\nPauseDuration=1\nCyclesToDo=1\n", "TEST\n100|50|3\n");
+            ZapperProfiles profile = this.StartZapper("ActiveDuration=3\nPauseDuration=1\nCyclesToDo=1\n", "TEST\n100|50|3\n");
             this.WaitFor(() => this.Steps().Length == 1);
 
             this._zapper.Stop();
@@ -145,6 +160,11 @@ namespace OpenZapper.Tests
             Assert.Equal(1, this._pwm.DutyCycle);
             Assert.Equal("standby", this._events.Last());
             Assert.Equal(new[] { "100/0.5" }, this.Steps());
+
+            // Started again, it plays the profile again
+            this._zapper.Start(profile);
+            this.WaitFor(() => this.Steps().Length == 2);
+            this._zapper.Stop();
         }
     }
 }
