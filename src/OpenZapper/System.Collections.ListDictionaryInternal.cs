@@ -762,10 +762,11 @@ namespace OpenZapper
                                     try
                                     {
                                         long fixedFreq = Int64.Parse(datas[0]);
-                                        if (!this.isForbiddenFrequency(fixedFreq) && Int64.Parse(datas[2]) > 0)
+                                        long duration = Int64.Parse(datas[2]);
+                                        if (!this.isForbiddenFrequency(fixedFreq) && duration > 0)
                                         {
 
-                                            d.Add(new ZapperFrequencies(fixedFreq, Double.Parse(datas[1]), Int64.Parse(datas[2])));
+                                            d.Add(new ZapperFrequencies(fixedFreq, Double.Parse(datas[1]), duration));
                                         }
                                     }
                                     catch (Exception ex)
