@@ -108,31 +108,31 @@ namespace OpenZapper
 
 
             // Load preprogramme and start it
-            ArrayList datas = this._config.getProfileData(this._currentProfile);
+            ArrayList steps = this._config.getProfileData(this._currentProfile);
             // An empty profile, with every line forbidden or unparsable, does nothing. The thread
             // ends with the output stopped.
-            if(datas.Count>0)
+            if(steps.Count>0)
             {
-                int maxFreq = datas.Count-1;
+                int maxIndex = steps.Count-1;
                 int i=0;
                 
                 if (this._currentProfile.Random)
                 {
                     for (i = 0; i < this._config.CyclesToDo; i++)
                     {
-                        long defaultCycleDuration = this._config.ActiveDuration;
+                        long remainingCycleDuration = this._config.ActiveDuration;
                         // The RNG is seeded from the clock on every cycle, so each cycle draws a
                         // different sequence.
-                        Random frdm = new Random((int)DateTime.Now.Ticks);
+                        Random random = new Random((int)DateTime.Now.Ticks);
 
                         // Random picks continue until the active duration is used up. One entry
                         // may be chosen several times.
-                        while (defaultCycleDuration > 0 && this._running)
+                        while (remainingCycleDuration > 0 && this._running)
                         {
                             // Next(n) returns 0 to n-1, so every entry, including the last, can be
                             // chosen.
-                            int rndm = frdm.Next(maxFreq + 1);
-                            defaultCycleDuration = PerformFrequencyStep((ZapperFrequencies)datas[rndm], defaultCycleDuration);
+                            int randomIndex = random.Next(maxIndex + 1);
+                            remainingCycleDuration = PerformFrequencyStep((ZapperFrequencies)steps[randomIndex], remainingCycleDuration);
                         }
 
                         this.PerformPause(this._config.PauseDuration);
@@ -148,19 +148,19 @@ namespace OpenZapper
                         // The index is kept across cycles, so the next cycle resumes the sequence
                         // where the previous one stopped instead of starting again at the first
                         // entry.
-                        int ii = 0;  
+                        int stepIndex = 0;  
 
                         for(i=0; i<this._config.CyclesToDo;i++)
                         {
-                            long defaultCycleDuration = this._config.ActiveDuration;
+                            long remainingCycleDuration = this._config.ActiveDuration;
                             
-                            while (defaultCycleDuration > 0 && this._running)
+                            while (remainingCycleDuration > 0 && this._running)
                             {
-                                defaultCycleDuration = PerformFrequencyStep((ZapperFrequencies)datas[ii],defaultCycleDuration);
-                                ii++;
+                                remainingCycleDuration = PerformFrequencyStep((ZapperFrequencies)steps[stepIndex],remainingCycleDuration);
+                                stepIndex++;
                                 // Wraps around so the sequence repeats for as long as the cycle
                                 // budget lasts.
-                                if(!(ii<datas.Count)) { ii=0; }
+                                if(!(stepIndex<steps.Count)) { stepIndex=0; }
                             }
                             // In sequential mode a stop request skips the pause. In random mode
                             // the pause is started and then returns on its first check.
@@ -217,7 +217,7 @@ namespace OpenZapper
  
         }
 
-        private long PerformFrequencyStep(ZapperFrequencies data, long defaultCycleDuration)
+        private long PerformFrequencyStep(ZapperFrequencies data, long remainingCycleDuration)
         {
             this.StopZapper();
                     // Calculate delay for ON/OFF ratio
@@ -251,17 +251,17 @@ namespace OpenZapper
                         {
                             Thread.Sleep(1000);
                             durationTime--;
-                            defaultCycleDuration--;
+                            remainingCycleDuration--;
                             this._lcd.Clear();
                             this._lcd.WriteLine(0, "Running " + Frequency + "Hz");
-                            this._lcd.WriteLine(1, durationTime + "s|Cycle:" + defaultCycleDuration + "s");
-                            if (defaultCycleDuration <= 0)
+                            this._lcd.WriteLine(1, durationTime + "s|Cycle:" + remainingCycleDuration + "s");
+                            if (remainingCycleDuration <= 0)
                             {
                                 break;
                             }
                             if (!this._running)
                             {
-                                return defaultCycleDuration;//Stop process
+                                return remainingCycleDuration;//Stop process
                             }
                         }
                     }
@@ -271,10 +271,10 @@ namespace OpenZapper
                         this.StartSlowFrequencies(Frequency, data.Ratio / 100, data.DurationSec);
                         // The full step duration is subtracted even if the run was stopped early
                         // or overshot, so the cycle budget can go negative.
-                        defaultCycleDuration = defaultCycleDuration - data.DurationSec;
+                        remainingCycleDuration = remainingCycleDuration - data.DurationSec;
                     }
 
-            return defaultCycleDuration;
+            return remainingCycleDuration;
         }
 
         private void StartSlowFrequencies(long Frequency, double Ratio, double Duration)
@@ -346,7 +346,7 @@ namespace OpenZapper
         /// Set the zapper frequency
         /// </summary>
         /// <param name="frequency">Frequency in Hz</param>
-        /// <param name="ratio">ON/OFF ration between 0.00 and 1</param>
+        /// <param name="ratio">ON/OFF ratio between 0.00 and 1</param>
         private Boolean SetZapperFrequency(double frequency, double ratio)
         {
             bool res = false;
@@ -411,10 +411,10 @@ namespace OpenZapper
         #endregion
 
         #region Constructors
-        public ZapperFrequencies(long frequency, double ration, long duration)
+        public ZapperFrequencies(long frequency, double ratio, long duration)
         {
             this.Frequency = frequency;
-            this.Ratio = ration;
+            this.Ratio = ratio;
             this.DurationSec = duration;
         }
         #endregion
@@ -524,7 +524,7 @@ namespace OpenZapper
             return false;
         }
 
-        private long CheckFoLongValue(string settingLine,string SettingName, long defaultValue)
+        private long CheckForLongValue(string settingLine,string SettingName, long defaultValue)
         {
             long res=defaultValue;
             if (settingLine.IndexOf(SettingName) >= 0)
@@ -540,7 +540,7 @@ namespace OpenZapper
                 }
                 catch (Exception ex)
                 {
-                    Debug.Print("CheckFoLongValue error when loading setting " + SettingName + " -> " + ex.Message);
+                    Debug.Print("CheckForLongValue error when loading setting " + SettingName + " -> " + ex.Message);
                 }
             }
 
@@ -564,19 +564,19 @@ namespace OpenZapper
                             if (this.IsValidLine(line)  && !this.IsProfileSection(line))
                             {
 
-                                temp = this.CheckFoLongValue(line, "ActiveDuration=", 420);
+                                temp = this.CheckForLongValue(line, "ActiveDuration=", 420);
                                 if (!(temp == -1)) { ActiveDuration = temp; }
                                 else
                                 {
-                                    temp = this.CheckFoLongValue(line, "PauseDuration=", 1200);
+                                    temp = this.CheckForLongValue(line, "PauseDuration=", 1200);
                                     if (!(temp == -1)) { PauseDuration = temp; }
                                     else
                                     {
-                                        temp = this.CheckFoLongValue(line, "CyclesToDo=", 3);
+                                        temp = this.CheckForLongValue(line, "CyclesToDo=", 3);
                                         if (!(temp == -1)) { CyclesToDo = (int)temp; }
                                         else
                                         {
-                                            temp = this.CheckFoLongValue(line, "BeepFrequency=", 10000);
+                                            temp = this.CheckForLongValue(line, "BeepFrequency=", 10000);
                                             if (!(temp == -1)) { BeepFrequency = temp; }
                                         }
                                     }
@@ -662,11 +662,11 @@ namespace OpenZapper
 
         public bool LoadProfiles()
         {
-            string fl = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
-            if (Directory.Exists(fl))
+            string sequencesFolder = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
+            if (Directory.Exists(sequencesFolder))
             {
-                string[] ff = System.IO.Directory.GetFiles(fl);
-                foreach (string s in ff)
+                string[] files = System.IO.Directory.GetFiles(sequencesFolder);
+                foreach (string s in files)
                 {
                     try
                     {
@@ -679,11 +679,11 @@ namespace OpenZapper
                             {
                                 Boolean isRandom = false;
 
-                                string tmpString = sr.ReadLine();
+                                string firstLine = sr.ReadLine();
                                 // A sequence file whose first line contains "Random" is played in
                                 // random order. That line is also skipped as a header in
                                 // getProfileData.
-                                if (tmpString.IndexOf("Random") >= 0)
+                                if (firstLine.IndexOf("Random") >= 0)
                                 {
                                     isRandom = true;
                                 }
@@ -714,35 +714,35 @@ namespace OpenZapper
         }
         public ArrayList getProfileData(ZapperProfiles profile)
         {
-            ArrayList d = new ArrayList();
+            ArrayList steps = new ArrayList();
 
             if (profile.ProfileName.IndexOf("DEFAULT ") >= 0)
             {
                 //Load default profiles
                 if (profile.ProfileName.Equals("DEFAULT 1Khz"))
                 {
-                    d.Add(new ZapperFrequencies(1000, 90, 60)); 
+                    steps.Add(new ZapperFrequencies(1000, 90, 60)); 
                 }
                 else if (profile.ProfileName.Equals("DEFAULT 2.5Khz"))
                 {
-                    d.Add(new ZapperFrequencies(2500, 90, 60)); 
+                    steps.Add(new ZapperFrequencies(2500, 90, 60)); 
                 }
                 else if (profile.ProfileName.Equals("DEFAULT 30Khz"))
                 {
-                    d.Add(new ZapperFrequencies(30000, 50, 420));
-                    d.Add(new ZapperFrequencies(30000, 50, 420));
-                    d.Add(new ZapperFrequencies(30000, 50, 420));
-                    d.Add(new ZapperFrequencies(10000, 50, 420));
+                    steps.Add(new ZapperFrequencies(30000, 50, 420));
+                    steps.Add(new ZapperFrequencies(30000, 50, 420));
+                    steps.Add(new ZapperFrequencies(30000, 50, 420));
+                    steps.Add(new ZapperFrequencies(10000, 50, 420));
                 }
                 
             }
             else
             {
-                string fl = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
+                string sequencesFolder = Path.Combine("SD", "Sequences") + Path.DirectorySeparatorChar;
 
                 try
                 {
-                    using (StreamReader sr = new StreamReader(fl+profile.ProfileName+".txt"))
+                    using (StreamReader sr = new StreamReader(sequencesFolder+profile.ProfileName+".txt"))
                     {
                         string line = sr.ReadLine();
 
@@ -756,17 +756,17 @@ namespace OpenZapper
                                 // Each line has the form frequency|ratio|seconds. Lines with
                                 // another field count are skipped, and frequencies on the
                                 // forbidden list and steps shorter than a second are dropped.
-                                string[] datas = line.Trim().Split("|".ToCharArray());
-                                if (datas.Length == 3)
+                                string[] fields = line.Trim().Split("|".ToCharArray());
+                                if (fields.Length == 3)
                                 {
                                     try
                                     {
-                                        long fixedFreq = Int64.Parse(datas[0]);
-                                        long duration = Int64.Parse(datas[2]);
-                                        if (!this.isForbiddenFrequency(fixedFreq) && duration > 0)
+                                        long frequency = Int64.Parse(fields[0]);
+                                        long duration = Int64.Parse(fields[2]);
+                                        if (!this.isForbiddenFrequency(frequency) && duration > 0)
                                         {
 
-                                            d.Add(new ZapperFrequencies(fixedFreq, Double.Parse(datas[1]), duration));
+                                            steps.Add(new ZapperFrequencies(frequency, Double.Parse(fields[1]), duration));
                                         }
                                     }
                                     catch (Exception ex)
@@ -780,7 +780,7 @@ namespace OpenZapper
                         }
                         catch (NullReferenceException)
                         {
-                            Debug.Print("Reached end of file " + fl + profile.ProfileName);
+                            Debug.Print("Reached end of file " + sequencesFolder + profile.ProfileName);
                         }
                         catch (Exception) { }//Do nothing just continue
 
@@ -795,7 +795,7 @@ namespace OpenZapper
                 }
             }
 
-            return d;
+            return steps;
         }
 
         #endregion
