@@ -281,10 +281,10 @@ namespace OpenZapper
          {
             double durationMS = Duration * 1000;
 
-            // The division is done on longs before the cast, so the period is truncated. For
-            // example, 3 Hz gives 333 ms instead of 333.3 ms, and 7 Hz gives 142. A frequency of
-            // zero would throw here.
-            double cycleMS = (double)(1000 / Frequency);
+            // The division is done on longs before the result becomes a double, so the period is
+            // truncated. For example, 3 Hz gives 333 ms instead of 333.3 ms, and 7 Hz gives 142. A
+            // frequency of zero would throw here.
+            double cycleMS = 1000 / Frequency;
             // The ratio-weighted share of the period. Because of the inverted DutyCycle, the sleep
             // after DutyCycle 0 is the high phase. At 10 Hz with ratio 0.9 this gives 90 ms, then
             // 10 ms off.
@@ -332,10 +332,6 @@ namespace OpenZapper
                     catch (Exception )
                     {
                         Debug.GC(false);
-                    }
-                    finally
-                    {
-
                     }
 
                 }
@@ -526,7 +522,6 @@ namespace OpenZapper
 
         private long CheckForLongValue(string settingLine,string SettingName, long defaultValue)
         {
-            long res=defaultValue;
             if (settingLine.IndexOf(SettingName) >= 0)
             {
                 try
@@ -535,8 +530,7 @@ namespace OpenZapper
                     // Removes the key, for example "PauseDuration=60" becomes "60". The rest must
                     // parse as a whole Int64.
                     string str = sb.Replace(SettingName, "").ToString();
-                    res = Int64.Parse(str);
-                    return res;
+                    return Int64.Parse(str);
                 }
                 catch (Exception ex)
                 {
@@ -610,11 +604,9 @@ namespace OpenZapper
                             line = sr.ReadLine();
                             if (line.Length > 0)
                             {
-                                long f = 0;
                                 try
                                 {
-                                    f = Int64.Parse(line);
-                                    this.ForbiddenFrequencies.Add(f);
+                                    this.ForbiddenFrequencies.Add(Int64.Parse(line));
                                 }
                                 catch (Exception ex)
                                 {
