@@ -69,8 +69,9 @@ namespace OpenZapper.Tests
             Lcd lcd = new Lcd(PinArrayFactory.FromPin4bit(Pins.GPIO_PIN_D2, Pins.GPIO_PIN_D0, Pins.GPIO_PIN_D1, Pins.GPIO_PIN_D4, Pins.GPIO_PIN_D5, Pins.GPIO_PIN_D6, Pins.GPIO_PIN_D7), 2, 16);
             lcd.Begin();
             this._zapper = new ZapperCycleThread(this._pwm, config, lcd, this);
-            this._zapper.Start(config.getProfileByIdx(0));
-            return config.getProfileByIdx(0);
+            ZapperProfiles profile = config.getProfileByIdx(0);
+            this._zapper.Start(profile);
+            return profile;
         }
 
         /// <summary>
